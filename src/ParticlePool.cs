@@ -109,7 +109,7 @@ public class ParticlePool : MonoBehaviour
     /// Reuses an inactive effect of the given type, or makes one when none is free. Position and
     /// child scale are set, but the caller must activate it.
     /// </summary>
-    public GameObject GetPooledObject(Vector3 pos, int particleType, int enemySize)
+    public GameObject GetPooledObject(Vector3 pos, int particleType, int enemySize = -1)
     {
         for (int i = 0; i < pooledObjects[particleType].Count; i++)
         {

@@ -48,7 +48,7 @@ public class SdkCtrl : MonoBehaviour
 	/// </summary>
 	private int isReady = 0;
 	bool isSceneLoaded = false;
-	private string timeURL = "http://203.0.113.10/time.cgi";
+	public string timeURL = "http://203.0.113.10/time.cgi";
 
 	static string placeId;
 
