@@ -83,7 +83,6 @@ public class UtilsCtrl : MonoBehaviour
 
     public void ShowDrop(List<DropData> list, bool chest)
     {
-        commonDrop.gameObject.SetActive(true);
         commonDrop.ShowDrop(new HashSet<DropData>(list), chest);
     }
 

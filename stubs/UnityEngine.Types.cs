@@ -71,10 +71,6 @@ namespace UnityEngine
 	{
 		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
 		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-		public static float Min(float a, float b) { return Math.Min(a, b); }
-		public static float Max(float a, float b) { return Math.Max(a, b); }
-		public static int Min(int a, int b) { return Math.Min(a, b); }
-		public static int Max(int a, int b) { return Math.Max(a, b); }
 		public static float Clamp01(float f) { return Math.Clamp(f, 0f, 1f); }
 	}
 
@@ -86,14 +82,11 @@ namespace UnityEngine
 
 		/// <summary>An int in [min, max).</summary>
 		public static int Range(int min, int max) { return max <= min ? min : random.Next(min, max); }
-
-		public static float Range(float min, float max) { return min + (float)random.NextDouble() * (max - min); }
 	}
 
 	public static class Time
 	{
 		public static float time { get; private set; }
-		public static float unscaledTime { get; private set; }
 		public static float deltaTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
 		public static float timeScale { get; set; } = 1f;
@@ -102,13 +95,12 @@ namespace UnityEngine
 		{
 			unscaledDeltaTime = step;
 			deltaTime = step * timeScale;
-			unscaledTime += step;
 			time += deltaTime;
 		}
 
 		internal static void Reset()
 		{
-			time = unscaledTime = deltaTime = unscaledDeltaTime = 0;
+			time = deltaTime = unscaledDeltaTime = 0;
 			timeScale = 1f;
 		}
 	}
@@ -134,7 +126,7 @@ namespace UnityEngine
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
 
 		/// <summary>The bundle id of the player settings.</summary>
-		public static string identifier { get; set; } = "com.example.game";
+		public static string identifier { get; } = "com.example.game";
 
 		/// <summary>PERSISTENT_DATA_PATH, else a folder in the user's local data.</summary>
 		public static string persistentDataPath
@@ -155,8 +147,8 @@ namespace UnityEngine
 
 	public static class Screen
 	{
-		public static int width { get; set; } = 1080;
-		public static int height { get; set; } = 1920;
+		public static int width { get; } = 1080;
+		public static int height { get; } = 1920;
 	}
 
 	public class Camera : Behaviour

@@ -62,6 +62,7 @@ public class GameOverTests : GameTest
         Send("Canvas/StartObject/OverPanel", "Show", "OVER");
         Wait(0.1f);
         Assert.True(Active("Canvas/StartObject/OverPanel/Over"));
+        Assert.False(Find("ScriptsMgr").GetComponents<AudioSource>()[(int)AudioType.BGMNORMAL].isPlaying);
         Assert.Equal(120, PlayerPrefs.GetInt(DataObject.BESTSCOREENDLESS));
         Assert.Equal(60, PlayerPrefs.GetInt(DataObject.BROKENBALLS));
         Assert.Equal(1, Data.GetSceneState(2));
@@ -95,9 +96,15 @@ public class GameOverTests : GameTest
         Send("Canvas/StartObject/OverPanel", "Show", "PAUSE");
         Assert.True(Active("Canvas/StartObject/OverPanel/Revive"));
         Assert.Equal(0f, Time.timeScale);
+        Find("BossObject/Skill0").SetActive(true);
+        Find("BulletsPool/Bullet0").SetActive(true);
+        Find("Main Camera").transform.position = new Vector3(0.3f, 0, 0);
         Send("Canvas/StartObject/OverPanel/Revive", "Reveie");
         Wait(0.1f);
         Assert.False(Active("Canvas/StartObject/OverPanel"));
+        Assert.False(Active("BossObject/Skill0"));
+        Assert.False(Active("BulletsPool/Bullet0"));
+        Assert.Equal(Vector3.zero, Find("Main Camera").transform.position);
         Assert.Equal("1", TextOf("Canvas/Kills"));
         Assert.Equal(1f, Time.timeScale);
 
@@ -109,6 +116,8 @@ public class GameOverTests : GameTest
         Wait(0.1f);
         Assert.False(Active("Canvas/BossBuff"));
         Assert.Equal(new[] { true, true, false }, new[] { Active("Canvas/Lifes/Life0"), Active("Canvas/Lifes/Life1"), Active("Canvas/Lifes/Life2") });
+        StartPlay();
+        Assert.True(Active("Canvas/Lifes/Life2"));
     }
 
     [Fact]

@@ -54,7 +54,7 @@ public class PanelTests : GameTest
         Send("Canvas/DailyReward", "OnBtnDailys");
         Assert.True(Get<Button>("Canvas/DailyReward/Day0").interactable);
         Send("Canvas/DailyReward", "OnBtnDailyReward", "0");
-        Send("Canvas/DailyReward", "OnBtnDailyReward", "0");
+        Send("Canvas/DailyReward", "OnBtnDailyReward", "1");
         Assert.Equal(1, Data.dailyReward);
         Assert.Equal(100, Data.coinsAmount);
         Assert.Equal("100", TextOf("Canvas/Coins"));

@@ -24,7 +24,7 @@ public class PoolTests : GameTest
         Assert.False(grown.GetComponent<EnemyObject>().enemyNum.activeInHierarchy);
         pool.boomClear();
         Assert.False(first.activeInHierarchy);
-        Assert.True(Find("ParticlePool").transform.childCount > 0);
+        Assert.Contains(Engine.All(new[] { Find("ParticlePool") }), g => g.name.StartsWith("ParticleBoom") && g.activeInHierarchy);
 
         pool.GetPooledObject(0).SetActive(true);
         pool.clear();
@@ -53,7 +53,7 @@ public class PoolTests : GameTest
         Assert.Equal(new Vector3(0.3f, 0.3f, 0.3f), ScaleOf(particles.GetPooledObject(Vector3.zero, 2)));
         Assert.Equal(new Vector3(0.2f, 0.2f, 0.2f), ScaleOf(particles.GetPooledObject(Vector3.zero, 2, 1)));
         Assert.Equal(new Vector3(0.8f, 0.8f, 0.8f), ScaleOf(particles.GetPooledObject(Vector3.zero, 3, 1)));
-        Assert.Equal(UtilsCtrl.Instance.screenEdge.rightBorder + 0.17f, Find("ParticlePool/Obtain").transform.position.x, 3);
+        Assert.Equal(5f * 1080 / 1920 + 0.17f, Find("ParticlePool/Obtain").transform.position.x, 3);
 
         boom.SetActive(true);
         particles.Boom();

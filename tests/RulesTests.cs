@@ -65,3 +65,20 @@ public class RulesTests : GameTest
         Assert.Equal(1, Data.offlineCoinsLv);
     }
 }
+
+public class InterstitialRuleTests : GameTest
+{
+    [Fact]
+    public void InterstitialEveryThirdCallPerIndexAndNeverWithoutAds()
+    {
+        Launch();
+        UtilsCtrl utils = UtilsCtrl.Instance;
+        Assert.Equal(new[] { false, false, true, false }, new[] { utils.CanShowInstAds(0), utils.CanShowInstAds(0), utils.CanShowInstAds(0), utils.CanShowInstAds(1) });
+        Send("Canvas/Pause", "OnBtnRestart");
+        Wait(0.1f);
+        // Counts go on across the reload: one call above, one in OnBtnRestart, this third one.
+        Assert.True(UtilsCtrl.Instance.CanShowInstAds(1));
+        Data.noAds = 1;
+        Assert.False(UtilsCtrl.Instance.CanShowInstAds(1) || UtilsCtrl.Instance.CanShowInstAds(1) || UtilsCtrl.Instance.CanShowInstAds(1));
+    }
+}
