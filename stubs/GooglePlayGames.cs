@@ -13,7 +13,6 @@ namespace GooglePlayGames
 	public class PlayGamesPlatform : ISocialPlatform
 	{
 		static PlayGamesPlatform instance;
-		static PlayGamesClientConfiguration configuration;
 		static bool signedIn;
 		static readonly Dictionary<string, long> scores = new Dictionary<string, long>();
 
@@ -39,7 +38,6 @@ namespace GooglePlayGames
 
 		public static void InitializeInstance(PlayGamesClientConfiguration config)
 		{
-			configuration = config;
 			instance = new PlayGamesPlatform();
 			Debug.Log("[PlayGames] instance initialised");
 		}
@@ -94,7 +92,6 @@ namespace GooglePlayGames
 		{
 			DebugLogEnabled = false;
 			instance = null;
-			configuration = null;
 			signedIn = false;
 			scores.Clear();
 		}
