@@ -47,11 +47,7 @@ public class AudioCtrl : MonoBehaviour
 
     public void PlayBgm(AudioType type)
     {
-        if (DataCtrl.Instance.sountOff == 1)
-        {
-            return;
-        }
-        sources[type].Play();
+        PlaySfx(type);
     }
 
     public void PauseBgm(AudioType type)

@@ -4,16 +4,12 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
-	public class Tweener
-	{
-	}
-
 	public static class ShortcutExtensions
 	{
 		/// <summary>
 		/// Moves the transform from where it is to endValue over duration seconds.
 		/// </summary>
-		public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
+		public static void DOMove(this Transform target, Vector3 endValue, float duration)
 		{
 			Vector3 start = target.position;
 			float elapsed = 0;
@@ -24,7 +20,6 @@ namespace DG.Tweening
 				target.position = duration <= 0 ? endValue : Vector3.Lerp(start, endValue, elapsed / duration);
 				return elapsed < duration;
 			});
-			return new Tweener();
 		}
 	}
 }

@@ -172,12 +172,8 @@ namespace UnityEngine
 
 	public class Texture2D : Object
 	{
-		public int width, height;
-
 		public Texture2D(int width, int height)
 		{
-			this.width = width;
-			this.height = height;
 			name = "Texture2D " + width + "x" + height;
 		}
 
@@ -285,7 +281,6 @@ namespace UnityEngine
 
 		public static void SetInt(string key, int value) { Values[key] = JsonSerializer.SerializeToElement(value); }
 		public static void SetString(string key, string value) { Values[key] = JsonSerializer.SerializeToElement(value); }
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 
 		public static int GetInt(string key, int defaultValue = 0)
 		{
@@ -473,16 +468,12 @@ namespace UnityEngine.SceneManagement
 
 namespace UnityEngine.UI
 {
-	public class Graphic : Behaviour
-	{
-	}
-
-	public class Text : Graphic
+	public class Text : Behaviour
 	{
 		public string text = "";
 	}
 
-	public class Image : Graphic
+	public class Image : Behaviour
 	{
 		public Sprite sprite;
 		public Sprite overrideSprite;

@@ -230,11 +230,6 @@ namespace UnityEngine
 			set { localPosition = parentTransform == null ? value : value - parentTransform.position; }
 		}
 
-		public int childCount
-		{
-			get { return children.Count; }
-		}
-
 		public void SetParent(Transform newParent)
 		{
 			Vector3 world = position;
