@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -14,6 +15,18 @@ using UnityEngine.UI;
 public static class Host
 {
     public const string DefaultTimeUrl = "http://127.0.0.1:8080/time.cgi";
+
+    /// <summary>
+    /// The command, the object path (in double quotes when it holds a space), the method, and the
+    /// rest of the line as the argument.
+    /// </summary>
+    private static readonly Regex CommandLine = new Regex("^\\s*(\\S+)(?:\\s+(?:\"([^\"]*)\"|(\\S+)))?(?:\\s+(\\S+))?(?:\\s+(.*\\S))?\\s*$");
+
+    /// <summary>
+    /// The store's callbacks, handed to IapCtrl: only the store calls them, after a paid purchase or
+    /// a restore, so no typed command may.
+    /// </summary>
+    private static readonly string[] StoreCallbacks = { "IapCallBack", "IapCallBackRestore" };
 
     /// <summary>
     /// Registers the scenes and asks for scene 0; the first frame loads it.
@@ -29,7 +42,8 @@ public static class Host
     /// </summary>
     public static bool Execute(string line)
     {
-        string[] words = line.Trim().Split(' ', 4, StringSplitOptions.RemoveEmptyEntries);
+        Match match = CommandLine.Match(line);
+        string[] words = Enumerable.Range(1, 5).Where(i => match.Groups[i].Success).Select(i => match.Groups[i].Value).ToArray();
         if (words.Length == 0) return true;
         switch (words[0])
         {
@@ -63,6 +77,11 @@ public static class Host
     /// </summary>
     public static bool Send(string path, string method, string argument = null)
     {
+        if (StoreCallbacks.Contains(method))
+        {
+            Console.WriteLine(method + " is the store's callback: only the store calls it, after a paid purchase or a restore");
+            return false;
+        }
         GameObject go = Engine.Find(path, true);
         if (go == null)
         {

@@ -50,13 +50,14 @@ public static class Scenes
     }
 
     /// <summary>
-    /// A tile with a lock overlay (child 0: fill image with a progress label).
+    /// A tile with a lock overlay (child 0: fill image with a progress label); tile 0 is always
+    /// unlocked, so its overlay starts hidden.
     /// </summary>
     private static GameObject Tile(string name, GameObject parent, int index)
     {
         GameObject tile = Img(name, parent).gameObject;
         tile.transform.position = new Vector3(index % 4, -(index / 4), 0);
-        Image overlay = Img("Lock", tile);
+        Image overlay = Img("Lock", tile, index > 0);
         Label("Progress", overlay.gameObject);
         return tile;
     }
@@ -207,7 +208,7 @@ public static class Scenes
         o.scoreText = Label("ScoreText", over);
         o.restartText = Label("RestartText", over);
         o.doubleCoins = Obj("DoubleCoins", over);
-        o.gameCoins = Label("GameCoins", o.doubleCoins);
+        o.gameCoins = Label("GameCoins", over);
         o.doubleText = Label("DoubleText", o.doubleCoins);
         o.coinsText = Label("CoinsText", o.doubleCoins);
         o.doubleScores = Obj("DoubleScores", over);

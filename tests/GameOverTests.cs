@@ -74,7 +74,7 @@ public class GameOverTests : GameTest
         Send("Canvas/StartObject/OverPanel/Over", "DoubleCoins");
         Wait(0.1f);
         Assert.Equal(50, Data.coinsAmount);
-        Assert.Equal("100", TextOf("Canvas/StartObject/OverPanel/Over/DoubleCoins/GameCoins"));
+        Assert.Equal("100", TextOf("Canvas/StartObject/OverPanel/Over/GameCoins"));
         Send("Canvas/StartObject/OverPanel/Over", "DoubleScore");
         Wait(0.1f);
         Assert.Equal(240, Data.bestScoreEndless);
