@@ -17,6 +17,7 @@ public class Buff : MonoBehaviour
     public void Init()
     {
         transform.GetChild(0).GetComponent<Image>().fillAmount = 1f;
+        fillAmount = 1;
 
         //然后激活自己
         gameObject.SetActive(true);

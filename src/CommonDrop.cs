@@ -422,18 +422,24 @@ public class CommonDrop : MonoBehaviour
         if (SdkCtrl.isRewarAdClosed && SdkCtrl.isRewardAdGiven == 1 && dropType == DropType.COIN)
         {
             SdkCtrl.Instance.ResetRewardState();
-            // Adds twice the amount on top of the base coins already given when the drop was
-            // shown, so the total is three times num.
-            GameObject.Find("Canvas").GetComponent<UICtrl>().AddCoinsAndRefreshUpgrade(dropData.num * 2);
+            // Adds num on top of the base coins already given when the drop was shown, so the
+            // total is the num * 2 that was offered.
+            GameObject.Find("Canvas").GetComponent<UICtrl>().AddCoinsAndRefreshUpgrade(dropData.num);
             AudioCtrl.Instance.PlaySfx(AudioType.COINPICK);
             ParticlePool.Instance.SetCoinsExtra(true);
             GameObject go = ParticlePool.Instance.GetPooledObject(Vector3.zero, 2);
             go.SetActive(true);
+            // Removes this drop and goes on as CloseDrop does: the next drop, or close.
+            dropList.RemoveAt(dropList.Count - 1);
+            if (dropList.Count > 0)
+            {
+                ShowDrops(dropList);
+                return;
+            }
             if(isChest)
             {
                 GameObject.Find("Canvas/StartObject/OverPanel").GetComponent<OverPanel>().ShowGameOver();
             }
-            // Closes the popup without removing this drop or showing any remaining queued drops.
             gameObject.SetActive(false);
         }
     }

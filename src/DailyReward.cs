@@ -21,7 +21,6 @@ public class DailyReward : MonoBehaviour
     void Start()
     {
         dailyText.text = DataCtrl.Instance.localizationData.dailyReward;
-        animState = -1;
     }
 
     private void ShowRewardList()

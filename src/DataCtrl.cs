@@ -103,7 +103,7 @@ public class DataCtrl
         lastSignInTime = PlayerPrefs.GetString(DataObject.LASTSIGNINTIME, "");
         lastLoginTime = PlayerPrefs.GetString(DataObject.LASTLOGINTIME, "");
         loginTime = PlayerPrefs.GetString(DataObject.LOGINTIME, "");
-        continuousLoginDays = PlayerPrefs.GetInt(DataObject.CONTINUOUSLOGINDAYS, 0);
+        continuousLoginDays = PlayerPrefs.GetInt(DataObject.CONTINUOUSLOGINDAYS, 1);
         noAds = PlayerPrefs.GetInt(DataObject.NOADS, 0);
         restored = PlayerPrefs.GetInt(DataObject.RESTORED, 0);
         videoAdsAmount = PlayerPrefs.GetInt(DataObject.VIDEOADSAMOUNT, 0);

@@ -27,7 +27,6 @@ public class SkinAnimEvent : MonoBehaviour {
 
         tips.text = DataCtrl.Instance.localizationData.tapContinue;
         title.text = DataCtrl.Instance.localizationData.sceneSelect;
-        animState = -1;
 
 		currScene = DataCtrl.Instance.currentScene;
 		selected.SetActive(false);

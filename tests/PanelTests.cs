@@ -10,7 +10,7 @@ public class PanelTests : GameTest
         Launch();
         Send("Canvas/CarList", "BtnCars");
         Assert.True(Active("Canvas/CarList"));
-        Assert.Equal("0/3", TextOf("Canvas/CarList/Car2/Lock/Progress"));
+        Assert.Equal("1/3", TextOf("Canvas/CarList/Car2/Lock/Progress"));
         Send("Canvas/CarList", "OnBtnCar", "2");
         Assert.Equal("Log in 3 days in a row", TextOf("Canvas/CarList/UnlockDesc"));
         Assert.True(Active("Canvas/CarList/Models/Model2"));
@@ -45,6 +45,10 @@ public class PanelTests : GameTest
         Assert.Equal(2, PlayerPrefs.GetInt(DataObject.CURRENTSCENE));
         Wait(0.2f);
         Assert.Equal(Find("Canvas/SkinsObject/Skin2").transform.position, Find("Canvas/SkinsObject/Selected").transform.position);
+
+        // The first close tap closes.
+        Send("Canvas/SkinsObject", "BtnSkins");
+        Assert.Equal(1, Get<Animator>("Canvas/SkinsObject").GetInteger("AnimState"));
     }
 
     [Fact]
@@ -68,6 +72,9 @@ public class PanelTests : GameTest
         Assert.Equal(2, Data.dailyReward);
         Assert.Equal(300, Data.coinsAmount);
         Assert.Equal("Day 2", TextOf("Canvas/DailyReward/Day1/Text"));
+        Wait(0.1f);
+        Send("Canvas/DailyReward", "OnBtnDailys");
+        Assert.Equal(1, Get<Animator>("Canvas/DailyReward").GetInteger("AnimState"));
     }
 
     [Fact]
@@ -104,25 +111,27 @@ public class PanelTests : GameTest
         Launch();
         var drops = new System.Collections.Generic.List<DropData>
         {
-            new DropData { dropType = DropType.COIN, num = 100 },
             new DropData { dropType = DropType.SKIN, id = 3, num = 1 },
+            new DropData { dropType = DropType.COIN, num = 100 },
             new DropData { dropType = DropType.SKIN, id = 4, num = 1 },
         };
         UtilsCtrl.Instance.ShowDrop(drops, false);
         Assert.Equal((0, 1), (Data.GetSceneState(3), Data.GetSceneState(4)));
         Wait(0.1f);
         Send("Canvas/CommonDrop", "CloseDrop");
-        Assert.Equal(1, Data.GetSceneState(3));
-        Send("Canvas/CommonDrop", "CloseDrop");
-        Assert.Equal(0, Data.coinsAmount);
-
-        Wait(1.1f);
-        Send("Canvas/CommonDrop", "CloseDrop");
         Assert.Equal(100, Data.coinsAmount);
+        Send("Canvas/CommonDrop", "CloseDrop");
+        Assert.Equal(0, Data.GetSceneState(3));
+
         Assert.Equal("200", TextOf("Canvas/CommonDrop/Double/DoubleCoins"));
         Send("Canvas/CommonDrop", "BtnDoubleCoins");
         Wait(0.1f);
-        Assert.Equal(300, Data.coinsAmount);
+        // The double pays up to the offered 200, then the next drop shows.
+        Assert.Equal(200, Data.coinsAmount);
+        Assert.Equal(1, Data.GetSceneState(3));
+        Assert.Equal("Scene3", Get<Image>("Canvas/CommonDrop/DropImage").overrideSprite.name);
+        Wait(1.1f);
+        Send("Canvas/CommonDrop", "CloseDrop");
         Assert.False(Active("Canvas/CommonDrop"));
     }
 

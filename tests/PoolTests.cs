@@ -78,6 +78,9 @@ public class PoolTests : GameTest
         Assert.Equal(0.5f, Get<Image>("Canvas/BossBuff/Fill").fillAmount);
         Send("Canvas/BossBuff", "UpdateBuff", "0");
         Assert.False(Active("Canvas/BossBuff"));
+        Send("Canvas/BossBuff", "Init");
+        Wait(0.1f);
+        Assert.Equal(1f, Get<Image>("Canvas/BossBuff/Fill").fillAmount);
 
         GameObject boom = ParticlePool.Instance.GetPooledObject(Vector3.zero, 0, 0);
         boom.SetActive(true);

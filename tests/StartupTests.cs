@@ -36,7 +36,7 @@ public class StartupTests : GameTest
             Launch(days[i] + " 09:00:00");
             streak[i] = Data.continuousLoginDays;
         }
-        Assert.Equal(new[] { 0, 1, 2, 1 }, streak);
+        Assert.Equal(new[] { 1, 2, 3, 1 }, streak);
         Assert.Equal("2026-12-18 00:00:00", Data.lastLoginTime);
     }
 
