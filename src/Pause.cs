@@ -41,6 +41,8 @@ public class Pause : MonoBehaviour
 		{
 			AudioCtrl.Instance.PauseBgm(AudioType.BGMNORMAL);
 		}
+		// The score grows during play, so each pause shows it anew; Start runs only once.
+		score.text = GameObject.Find("Canvas").GetComponent<UICtrl>().GetScoreCount().ToString();
 		gameObject.SetActive(true);
         // Stops scaled time; anything driven by unscaledDeltaTime keeps running.
         Time.timeScale = 0.0f;

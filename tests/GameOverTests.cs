@@ -157,6 +157,7 @@ public class GameOverTests : GameTest
         StartPlay();
         AudioSource bgm = Find("ScriptsMgr").GetComponents<AudioSource>()[(int)AudioType.BGMNORMAL];
         Send("Canvas/Pause", "OnBtnPause");
+        Wait(0.1f);
         Assert.True(Active("Canvas/Pause"));
         Assert.Equal(0f, Time.timeScale);
         Assert.False(bgm.isPlaying);
@@ -165,7 +166,10 @@ public class GameOverTests : GameTest
         Assert.True(bgm.isPlaying);
         Assert.False(Active("Canvas/Pause"));
 
+        // The play scores after the first pause: the next pause shows the new score.
+        SetField(Get<UICtrl>("Canvas"), "scoreCount", 120);
         Send("Canvas/Pause", "OnBtnPause");
+        Assert.Equal("120", TextOf("Canvas/Pause/Score"));
         GameObject canvas = Find("Canvas");
         Send("Canvas/Pause", "OnBtnRestart");
         Wait(0.1f);
