@@ -132,9 +132,8 @@ public class DMOGameManager
 		}
 	}
 
-	public void PostToLeaderboard (int postscore)
+	public void PostToLeaderboard (int score)
 	{
-		int score = postscore;
 		if (Authenticated && score >= mHighestPostedScore) {
 			//authentication is verified!
 
@@ -150,9 +149,8 @@ public class DMOGameManager
 		}
 	}
 
-	public void PostEndlessToLeaderboard (int postscore)
+	public void PostEndlessToLeaderboard (int score)
 	{
-		int score = postscore;
 		if (Authenticated && score >= mHighestPostedEndlessScore) {
 
 			string idName = "YOUR_LEADERBOARD_ID_ENDLESS";
@@ -168,10 +166,8 @@ public class DMOGameManager
 		}
 	}
 
-	public void PostLevelToLeaderboard (int postlevel)
+	public void PostLevelToLeaderboard (int level)
 	{
-		int level = postlevel;
-
 		if (Authenticated) {
 
 			string idName = "YOUR_LEADERBOARD_ID_LEVEL";

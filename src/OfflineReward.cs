@@ -63,8 +63,7 @@ public class OfflineReward : MonoBehaviour
 			GameObject.Find("Canvas").GetComponent<UICtrl>().AddCoinsAndRefreshUpgrade(coins);
 			AudioCtrl.Instance.PlaySfx(AudioType.COINPICK);
 			ParticlePool.Instance.SetCoinsExtra(false);
-			GameObject obj = null;
-			obj = ParticlePool.Instance.GetPooledObject(Vector3.zero, 2);
+			GameObject obj = ParticlePool.Instance.GetPooledObject(Vector3.zero, 2);
 			obj.SetActive(true);
 			gameObject.SetActive(false);
 			ShowCarAward();

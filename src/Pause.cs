@@ -21,7 +21,7 @@ public class Pause : MonoBehaviour
 		resumeText.text = DataCtrl.Instance.localizationData.tapContinue;
 
 		best.text = DataCtrl.Instance.bestScore + "";
-		score.text = GameObject.Find("Canvas").GetComponent<UICtrl>().GetScoreCount().ToString(); ;
+		score.text = GameObject.Find("Canvas").GetComponent<UICtrl>().GetScoreCount().ToString();
     }
 
     // Update is called once per frame

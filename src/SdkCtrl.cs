@@ -77,8 +77,7 @@ public class SdkCtrl : MonoBehaviour
 		UPSDK.UPInterstitialDidCloseCallback = actionForInterstitialDidClose;
 		UPSDK.UPInterstitialDidShowCallback = actionForInterstitialDidShow;
 		UPSDK.UPBannerDidShowCallback = actionForSdkBannerDidShow;
-		UPSDK.UPBannerDidClickCallback = actionForSdkBannerDidClick
-		;
+		UPSDK.UPBannerDidClickCallback = actionForSdkBannerDidClick;
 		UPSDK.UPBannerDidRemoveCallback = actionForSdkBannerRemove;
 		UPSDK.UPRewardDidOpenCallback = actionForSdkRewardDidOpen;
 		UPSDK.UPRewardDidClickCallback = actionForSdkRewardDidClick;
@@ -193,9 +192,7 @@ public class SdkCtrl : MonoBehaviour
 		if (DataCtrl.Instance.iapType != IAPType.PURCHASE)
 			return;
 		Dictionary<string, object> parameters = new Dictionary<string, object>();
-		string sysName = "others";
-		sysName = "android";
-		parameters["platform"] = sysName;
+		parameters["platform"] = "android";
 		FB.LogPurchase(amount, "USD", parameters);
 	}
 	#endregion FB CALLBACK
