@@ -46,7 +46,7 @@ public class SdkCtrl : MonoBehaviour
 	/// Counts finished startup steps: one at the end of Start and one in SplitTime. Update loads
 	/// the scene at 2.
 	/// </summary>
-	private int isReady = 0;
+	private int readySteps = 0;
 	bool isSceneLoaded = false;
 	public string timeURL = "http://203.0.113.10/time.cgi";
 
@@ -66,7 +66,7 @@ public class SdkCtrl : MonoBehaviour
 	void Start()
 	{
 		startTime = Time.time;
-		isReady = 0;
+		readySteps = 0;
 		isSceneLoaded = false;
 
 		if (inited) return;
@@ -126,7 +126,7 @@ public class SdkCtrl : MonoBehaviour
 
 		// Keeps this object, and the ad callbacks bound to it, alive through LoadScene(1).
 		DontDestroyOnLoad(this.gameObject);
-		isReady++;
+		readySteps++;
 
 		inited = true;
 	}
@@ -218,8 +218,8 @@ public class SdkCtrl : MonoBehaviour
 			// Loads when at least 1 s has passed since Start and both steps are done, or 5 s after
 			// the fetch began. With no fetch started, startWWWTime stays 0, so the load happens
 			// once Time.time passes 5 s.
-			if ((Time.time - startTime > 1.0 && isReady == 2) || (Time.time - startWWWTime > 5.0)) {
-				isReady = 0;
+			if ((Time.time - startTime > 1.0 && readySteps == 2) || (Time.time - startWWWTime > 5.0)) {
+				readySteps = 0;
 				// Set first so the scene loads only once.
 				isSceneLoaded = true;
 				SceneManager.LoadScene (1);
@@ -284,7 +284,7 @@ public class SdkCtrl : MonoBehaviour
 		}
 		// Counted on failure too, so a failed fetch does not block the first load condition in
 		// Update.
-		isReady++;
+		readySteps++;
 	}
 
 	void showTextMessage(string msg){
