@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// One AudioSource per AudioType. Nothing starts while sound is off (sountOff 1).
+/// One AudioSource per AudioType. Nothing starts while sound is off (soundOff 1).
 /// </summary>
 public class AudioCtrl : MonoBehaviour
 {
@@ -33,7 +33,7 @@ public class AudioCtrl : MonoBehaviour
 
     public void PlaySfx(AudioType type)
     {
-        if (DataCtrl.Instance.sountOff == 1)
+        if (DataCtrl.Instance.soundOff == 1)
         {
             return;
         }

@@ -22,12 +22,12 @@ public class ChestOpen : MonoBehaviour
 
     void Update()
     {
-        if (SdkCtrl.isRewarAdClosed && SdkCtrl.isRewardAdGiven == 1)
+        if (SdkCtrl.isRewardAdClosed && SdkCtrl.isRewardAdGiven == 1)
         {
             // Reset first so the reward is granted only once for the ad, not on every later frame.
             SdkCtrl.Instance.ResetRewardState();
 
-            UtilsCtrl.Instance.isChestOpend = true;
+            UtilsCtrl.Instance.isChestOpened = true;
             var dropDatas = new System.Collections.Generic.List<DropData>();
 
             if (chestId == 0)   //潜水宝箱 speed
@@ -85,7 +85,7 @@ public class ChestOpen : MonoBehaviour
 
                 UtilsCtrl.Instance.ShowDrop(dropDatas, true);
             }
-            // An unknown chestId still closes the panel and sets isChestOpend, but grants nothing.
+            // An unknown chestId still closes the panel and sets isChestOpened, but grants nothing.
             parentNode.SetActive(false);
         }
     }

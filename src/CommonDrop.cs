@@ -419,7 +419,7 @@ public class CommonDrop : MonoBehaviour
     {
         // Polls the shared ad flags every frame while the popup is active. The flags are reset
         // first so the doubled coins are granted once.
-        if (SdkCtrl.isRewarAdClosed && SdkCtrl.isRewardAdGiven == 1 && dropType == DropType.COIN)
+        if (SdkCtrl.isRewardAdClosed && SdkCtrl.isRewardAdGiven == 1 && dropType == DropType.COIN)
         {
             SdkCtrl.Instance.ResetRewardState();
             // Adds num on top of the base coins already given when the drop was shown, so the

@@ -54,7 +54,7 @@ public class DataCtrl
     public int currentMode;
     public int brokenBalls;
     public int coinsAmount;
-    public int sountOff;
+    public int soundOff;
     public int vibrate;
     public int currentScene;
     private int restored;
@@ -68,7 +68,7 @@ public class DataCtrl
     public string timeNow;
     public string dateNow;
     public bool isGotOfflineCoins;
-    public bool localAdsVisable;
+    public bool localAdsVisible;
     public int currLevelSceneId;
     public string loginTime;
 
@@ -88,7 +88,7 @@ public class DataCtrl
         LoadConfig();
         LoadLocalization();
 
-        localAdsVisable = localAdsLists.Count > 0;
+        localAdsVisible = localAdsLists.Count > 0;
 
         bestScore = PlayerPrefs.GetInt(DataObject.BESTSCORE, 0);
         bestScoreEndless = PlayerPrefs.GetInt(DataObject.BESTSCOREENDLESS, 0);
@@ -111,7 +111,7 @@ public class DataCtrl
         currentMode = PlayerPrefs.GetInt(DataObject.CURRENTMODE, 0);
         brokenBalls = PlayerPrefs.GetInt(DataObject.BROKENBALLS, 0);
         coinsAmount = PlayerPrefs.GetInt(DataObject.COINSAMOUNT, 0);
-        sountOff = PlayerPrefs.GetInt(DataObject.SOUNDOFF, 0);
+        soundOff = PlayerPrefs.GetInt(DataObject.SOUNDOFF, 0);
         vibrate = PlayerPrefs.GetInt(DataObject.VIBRATE, 0);
         currentScene = PlayerPrefs.GetInt(DataObject.CURRENTSCENE, 0);
 

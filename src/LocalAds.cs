@@ -7,7 +7,7 @@ public class LocalAds : MonoBehaviour
 
     // Use this for initialization
     void Start () {
-        if(!DataCtrl.Instance.localAdsVisable)
+        if(!DataCtrl.Instance.localAdsVisible)
         {
             gameObject.SetActive(false);
         }
@@ -47,7 +47,7 @@ public class LocalAds : MonoBehaviour
     //隐藏广告
     public void CloseAds()
     {
-        DataCtrl.Instance.localAdsVisable = false;
+        DataCtrl.Instance.localAdsVisible = false;
         gameObject.SetActive(false);
     }
 }

@@ -74,7 +74,7 @@ public class OfflineReward : MonoBehaviour
     {
         // Polls shared ad flags every frame. The reward state is reset first so the payout happens
         // once per ad.
-        if (SdkCtrl.isRewarAdClosed && SdkCtrl.isRewardAdGiven == 1)
+        if (SdkCtrl.isRewardAdClosed && SdkCtrl.isRewardAdGiven == 1)
         {
             SdkCtrl.Instance.ResetRewardState();
             GameObject.Find("Canvas").GetComponent<UICtrl>().AddCoinsAndRefreshUpgrade(coins * 2);

@@ -84,7 +84,7 @@ public class Over : MonoBehaviour {
 
 	private void Update()
 	{
-		if(SdkCtrl.isRewarAdClosed && SdkCtrl.isRewardAdGiven == 1)
+		if(SdkCtrl.isRewardAdClosed && SdkCtrl.isRewardAdGiven == 1)
 		{
 			SdkCtrl.Instance.ResetRewardState();
 			// doubleType stays -1 until a button is pressed, so a reward arriving before that

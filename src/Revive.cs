@@ -50,7 +50,7 @@ public class Revive : MonoBehaviour
 		}
 		else
 		{
-			if (SdkCtrl.isRewarAdClosed && SdkCtrl.isRewardAdGiven == 1)
+			if (SdkCtrl.isRewardAdClosed && SdkCtrl.isRewardAdGiven == 1)
 			{
 				SdkCtrl.Instance.ResetRewardState();
 				if (GameObject.Find("ScriptsMgr").GetComponent<MyGame>().GetBossMode() == BossModeStatue.BOSSGAMGING)
@@ -82,7 +82,7 @@ public class Revive : MonoBehaviour
 					GameObject.Find("Canvas").GetComponent<UICtrl>().RefreshEndlessLife(2);
 				}
 			}
-			else if (SdkCtrl.isRewarAdClosed && SdkCtrl.isRewardAdGiven != 1)
+			else if (SdkCtrl.isRewardAdClosed && SdkCtrl.isRewardAdGiven != 1)
 			{
 				SdkCtrl.Instance.ResetRewardState();
 				GameObject.Find("Canvas/StartObject/OverPanel").GetComponent<OverPanel>().Show(OverType.OVER);

@@ -38,7 +38,7 @@ public class SdkCtrl : MonoBehaviour
 	/// failed.
 	/// </summary>
 	public static int isRewardAdGiven = 0;
-	public static bool isRewarAdClosed = false;
+	public static bool isRewardAdClosed = false;
 
 	private float startTime;
 	private float startWWWTime;
@@ -119,10 +119,10 @@ public class SdkCtrl : MonoBehaviour
 			FB.ActivateApp();
 		}
 
-		// Kept before GetTimeFormNet, which reads isGotTime.
+		// Kept before GetTimeFromNet, which reads isGotTime.
 		DataCtrl.Instance.InitData();
 
-		GetTimeFormNet();
+		GetTimeFromNet();
 
 		// Keeps this object, and the ad callbacks bound to it, alive through LoadScene(1).
 		DontDestroyOnLoad(this.gameObject);
@@ -227,7 +227,7 @@ public class SdkCtrl : MonoBehaviour
 		}
 	}
 
-	public void GetTimeFormNet() {
+	public void GetTimeFromNet() {
 		if (!DataCtrl.Instance.isGotTime) {
 			startWWWTime = Time.time;
 			StartCoroutine (GetTime ());
@@ -306,7 +306,7 @@ public class SdkCtrl : MonoBehaviour
 		// Without ads, the reward is granted and the counter bumped at once. Banner and
 		// interstitial requests do nothing.
 		if (DataCtrl.Instance.noAds == 1) {
-			isRewarAdClosed = true;
+			isRewardAdClosed = true;
 			isRewardAdGiven = 1;
 			if (adsId == ad_reward) {
 				DataCtrl.Instance.videoAdsAmount++;
@@ -345,7 +345,7 @@ public class SdkCtrl : MonoBehaviour
 	}
 
 	public void ResetRewardState() {
-		isRewarAdClosed = false;
+		isRewardAdClosed = false;
 		isRewardAdGiven = 0;
 	}
 	#region CALLBACK METHODS
@@ -368,7 +368,7 @@ public class SdkCtrl : MonoBehaviour
 	/// </summary>
 	/// <param name="msg">Message.</param>
 	public void RewardVideoDidClose(string msg){
-		isRewarAdClosed = true;
+		isRewardAdClosed = true;
 		// Counts only if the grant arrived before the close.
 		if (isRewardAdGiven == 1) {
 			if (placeId == ad_reward) {
@@ -444,7 +444,7 @@ public class SdkCtrl : MonoBehaviour
 	private void actionForSdkRewardDidClose(string placeId, string msg){
 		// The placeId parameter hides the static field, so counting relies on the SDK's id
 		// matching ad_reward or ad_double.
-		isRewarAdClosed = true;
+		isRewardAdClosed = true;
 		if (isRewardAdGiven == 1) {
 			if (placeId == ad_reward) {
 				DataCtrl.Instance.videoAdsAmount++;

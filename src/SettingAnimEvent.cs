@@ -64,7 +64,7 @@ public class SettingAnimEvent : MonoBehaviour {
 		if (btnName == "sound" || btnName == "all")
 		{
 			// Zero means sound on. Refreshing the image also starts or stops the normal BGM.
-			if (DataCtrl.Instance.sountOff == 0)
+			if (DataCtrl.Instance.soundOff == 0)
 			{
 				sound.GetComponent<Image>().sprite = soundSprite;
 				AudioCtrl.Instance.PlayBgm(AudioType.BGMNORMAL);
@@ -139,16 +139,16 @@ public class SettingAnimEvent : MonoBehaviour {
         AudioCtrl.Instance.PlaySfx(AudioType.UISELECT);
 		if (settingState == SettingState.OPENED)
 		{
-			if (DataCtrl.Instance.sountOff == 0)
+			if (DataCtrl.Instance.soundOff == 0)
 			{
-				DataCtrl.Instance.sountOff = 1;
+				DataCtrl.Instance.soundOff = 1;
 			}
 			else
 			{
-				DataCtrl.Instance.sountOff = 0;
+				DataCtrl.Instance.soundOff = 0;
 			}
 			// The setting is saved right after toggling, so it persists across sessions.
-			DataCtrl.Instance.WriteUserLocalIntData(DataObject.SOUNDOFF, DataCtrl.Instance.sountOff);
+			DataCtrl.Instance.WriteUserLocalIntData(DataObject.SOUNDOFF, DataCtrl.Instance.soundOff);
 		}
 		SetButtonImage("sound");
 	}

@@ -21,7 +21,7 @@ public class UtilsCtrl : MonoBehaviour
     /// <summary>
     /// Set once a chest was opened in this game; the scene reload of the next game clears it.
     /// </summary>
-    public bool isChestOpend = false;
+    public bool isChestOpened = false;
 
     /// <summary>
     /// Calls of CanShowInstAds per index (0 over, 1 pause), kept across scene reloads.
@@ -40,7 +40,7 @@ public class UtilsCtrl : MonoBehaviour
     /// </summary>
     public int GetChest()
     {
-        if (isChestOpend)
+        if (isChestOpened)
         {
             return -1;
         }

@@ -12,7 +12,7 @@ public class AdsTests : GameTest
         SdkCtrl sdk = SdkCtrl.Instance;
         sdk.ShowAds(SdkCtrl.ad_reward);
         Assert.Equal(1, SdkCtrl.isRewardAdGiven);
-        Assert.True(SdkCtrl.isRewarAdClosed);
+        Assert.True(SdkCtrl.isRewardAdClosed);
         sdk.ShowAds(SdkCtrl.ad_double);
         Assert.Equal((1, 1), (Data.videoAdsAmount, Data.doubleAdsAmount));
 

@@ -28,7 +28,7 @@ public class GameOverTests : GameTest
         Assert.Equal(1, Get<Animator>("Canvas/StartObject/OverPanel/Chest/ChestProp").GetInteger("AnimState"));
         Send("Canvas/StartObject/OverPanel/Chest/ChestProp", "GetReward");
         Wait(0.1f);
-        Assert.True(UtilsCtrl.Instance.isChestOpend);
+        Assert.True(UtilsCtrl.Instance.isChestOpened);
         Assert.False(Active("Canvas/StartObject/OverPanel/Chest"));
         DropType[] types = { DropType.SPEEDLV, DropType.POWERLV, DropType.COINSLV, DropType.OFFLINELV, DropType.COIN };
         Assert.Equal(types[chest], GetField(Get<CommonDrop>("Canvas/CommonDrop"), "dropType"));
@@ -38,7 +38,7 @@ public class GameOverTests : GameTest
 
         // One chest a game: the next game over goes straight to Over.
         Assert.Equal(-1, UtilsCtrl.Instance.GetChest());
-        UtilsCtrl.Instance.isChestOpend = false;
+        UtilsCtrl.Instance.isChestOpened = false;
         Send("Canvas/StartObject/OverPanel/Over", "Restart");
         Wait(0.1f);
         Send("Canvas/StartObject/OverPanel", "Show", "OVER");
@@ -58,7 +58,7 @@ public class GameOverTests : GameTest
         StartPlay();
         SetField(Ui, "scoreCount", 120);
         Ui.AddCoins(50);
-        UtilsCtrl.Instance.isChestOpend = true;
+        UtilsCtrl.Instance.isChestOpened = true;
         Send("Canvas/StartObject/OverPanel", "Show", "OVER");
         Wait(0.1f);
         Assert.True(Active("Canvas/StartObject/OverPanel/Over"));
@@ -125,14 +125,14 @@ public class GameOverTests : GameTest
     {
         Launch();
         StartPlay();
-        UtilsCtrl.Instance.isChestOpend = true;
+        UtilsCtrl.Instance.isChestOpened = true;
         Send("Canvas/StartObject/OverPanel", "Show", "PAUSE");
         Wait(6.5f);
         Assert.True(Active("Canvas/StartObject/OverPanel/Over"));
 
         Send("Canvas/StartObject/OverPanel/Over", "Restart");
         Wait(0.1f);
-        UtilsCtrl.Instance.isChestOpend = true;
+        UtilsCtrl.Instance.isChestOpened = true;
         Send("Canvas/StartObject/OverPanel", "Show", "PAUSE");
         Wait(0.1f);
         PolyBaseApi.AbandonNextRewardAd();
@@ -144,7 +144,7 @@ public class GameOverTests : GameTest
         Send("Canvas/StartObject/OverPanel/Over", "Restart");
         Wait(0.1f);
         typeof(PolyBaseApi).GetField("rewardLoaded", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-        UtilsCtrl.Instance.isChestOpend = true;
+        UtilsCtrl.Instance.isChestOpened = true;
         Send("Canvas/StartObject/OverPanel", "Show", "PAUSE");
         Assert.False(Active("Canvas/StartObject/OverPanel/Revive"));
         Assert.True(Active("Canvas/StartObject/OverPanel/Over"));

@@ -50,7 +50,7 @@ public abstract class GameTest : IDisposable
         SetStatic(typeof(DMOGameManager), "sInstance", null);
         SetStatic(typeof(UtilsCtrl), "instAdsCounts", new int[2]);
         SdkCtrl.isRewardAdGiven = 0;
-        SdkCtrl.isRewarAdClosed = false;
+        SdkCtrl.isRewardAdClosed = false;
     }
 
     /// <summary>

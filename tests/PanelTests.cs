@@ -163,7 +163,7 @@ public class PanelTests : GameTest
         AudioSource bgm = Find("ScriptsMgr").GetComponents<AudioSource>()[(int)AudioType.BGMNORMAL];
         Assert.True(bgm.isPlaying);
         Send("Canvas/StartObject/Settings", "BtnSound");
-        Assert.Equal(0, Data.sountOff);
+        Assert.Equal(0, Data.soundOff);
 
         Send("Canvas/StartObject/Settings", "BtnSettings");
         Send("Canvas/StartObject/Settings", "BtnSettings");
@@ -209,6 +209,6 @@ public class PanelTests : GameTest
         Assert.Contains("OpenURL: " + Data.localAdsLists[0].gp, Log);
         Send("Canvas/StartObject/LocalAds", "CloseAds");
         Assert.False(Active("Canvas/StartObject/LocalAds"));
-        Assert.False(Data.localAdsVisable);
+        Assert.False(Data.localAdsVisible);
     }
 }
